@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class MenuBGModel : MonoBehaviour {
+	
+	public float yRotationSpeed;
+	
+	private float yRotation;
+	
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		yRotation += yRotationSpeed * Time.deltaTime;
+		transform.rotation = Quaternion.Euler(transform.rotation.x, yRotation, transform.rotation.z);
+	}
+	
+	void FixedUpdate()
+	{
+	}
+}
