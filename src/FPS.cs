@@ -23,16 +23,16 @@ public class FPS: MonoBehaviour {
 	
 	void Update()
 	{
-		timeleft -= Time.deltaTime;
-		accum += Time.timeScale/Time.deltaTime;
-		++frames;
- 
 		if( timeleft <= 0.0 )
 		{
 			timeleft = updateInterval;
 			accum = 0.0f;
 			frames = 0;
 		}
+ 
+		timeleft -= Time.deltaTime;
+		accum += Time.timeScale/Time.deltaTime;
+		++frames;
 	}
 	
 	public string GetFPS() {

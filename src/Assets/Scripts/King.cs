@@ -37,7 +37,7 @@ public class King : Piece
 
     protected override void AssignInitialTile()
     {
-        if (army == E_Army.Yellow)
+        if (army == E_Army.White)
             tile = gameInfo.GetTile("j1");
         else if (army == E_Army.Black)
             tile = gameInfo.GetTile("q24");
@@ -284,7 +284,7 @@ public class King : Piece
         char tileLetter = tile.name[4];
         string tileNumber = tile.name.Substring(5);
 
-        if (army == E_Army.Yellow)
+        if (army == E_Army.White)
         {
             if (rook1 && rook1.initialPos && rook1.alive && rook2 && rook2.initialPos && rook2.alive)
             {
@@ -408,7 +408,7 @@ public class King : Piece
 
     public void RemoveCastlingInvalidMoves()
     {
-        if (army == E_Army.Yellow)
+        if (army == E_Army.White)
         {
             if (canCastleWithRook1)
             {

@@ -183,14 +183,14 @@ public class GameLogic : MonoBehaviour
 		
 		
 		
-		if(PlayerPrefs.HasKey("needMovesIndicationsForDifficulty"+difficulty))
-			if(PlayerPrefs.GetInt("needMovesIndicationsForDifficulty"+difficulty) == 1)
+		if(PlayerPrefs.HasKey("needEnemiesMovesForDifficulty"+difficulty))
+			if(PlayerPrefs.GetInt("needEnemiesMovesForDifficulty"+difficulty) == 1)
 				needMovesIndications = true;
 			else
 				needMovesIndications = false;
 				
-		if(PlayerPrefs.HasKey("needPlayablePiecesIndicationsForDifficulty"+difficulty))
-			if(PlayerPrefs.GetInt("needPlayablePiecesIndicationsForDifficulty"+difficulty) == 1)
+		if(PlayerPrefs.HasKey("needPlayablePiecesForDifficulty"+difficulty))
+			if(PlayerPrefs.GetInt("needPlayablePiecesForDifficulty"+difficulty) == 1)
 				needPlayablePiecesIndications = true;
 			else
 				needPlayablePiecesIndications = false;
@@ -1287,7 +1287,7 @@ public class GameLogic : MonoBehaviour
 		Debug.Log(currentPlayer +" has been PWNED!!!");
 		
 		// Mode classique
-		if(gameMode == E_GameMode.Classic)
+		if(gameMode == E_GameMode.FirstBlood)
 		{
 			Debug.Log(lastPlayer+" won the game");
 			

@@ -8,7 +8,8 @@ public enum E_Army {
 public enum E_GameMode
 {
     FirstBlood,
-    LastManStanding
+    LastManStanding,
+    HotSeat
 }
 
 public enum E_Language
