@@ -348,6 +348,13 @@ public class GameLogic : MonoBehaviour
 	// Update is called once per frame 
 	void Update ()
 	{
+		// End of the free version's trial
+		if(isFreeVersion && Time.time - freeVersionStartTime > freeVersionDuration)
+		{
+			isFreeVersionFinished = true;
+			allowGameInputs = false;
+		}
+		
 		if(allowGameInputs)
 		{
 			timers[(int)currentPlayer] += Time.deltaTime;
