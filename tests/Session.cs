@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +42,35 @@ public sealed class Session : IDisposable
 	public GameLogic NewGame()
 	{
 		Run("click New game", "click Play", "wait 5");
+		return Find<GameLogic>();
+	}
+
+	// A GUI click on the n-th control of the last frame that shows the text
+	public string ClickNth(string text, int n)
+	{
+		GUIControl c = GUI.lastFrame.Where(g => g.text == text && g.kind != "Label" && g.kind != "Box").ElementAt(n);
+		return Run("click " + (c.rect.x + c.rect.width / 2) + " " + (c.rect.y + c.rect.height / 2));
+	}
+
+	// The store answers paid (a test's own call) and the player buys the full version
+	public void BuyFullVersion()
+	{
+		IABAndroid.answersPaid = true;
+		Run("click Buy the full version", "wait 1");
+	}
+
+	// From the main menu into a game of the full version: the mode, who plays each army, the AIs' difficulty
+	public GameLogic NewGame(E_GameMode mode, bool whiteAI, bool blackAI, bool greyAI, int difficulty = 0)
+	{
+		Run("click New game", mode == E_GameMode.LastManStanding ? "click Last man standing" : "click First blood");
+		// the player toolbars are drawn White, Grey, Black
+		ClickNth(whiteAI ? "AI" : "Human", 0);
+		ClickNth(greyAI ? "AI" : "Human", 1);
+		ClickNth(blackAI ? "AI" : "Human", 2);
+		GUIControl slider = GUI.lastFrame.FirstOrDefault(g => g.kind == "Slider");
+		if (slider != null)
+			Run("click " + (slider.rect.x + 1 + (slider.rect.width - 2) * difficulty / 2f) + " " + (slider.rect.y + slider.rect.height / 2));
+		Run("click Play", "wait 5");
 		return Find<GameLogic>();
 	}
 
