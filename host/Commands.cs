@@ -151,15 +151,16 @@ public static class Commands
 	{
 		const int steps = 8;
 		Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2);
-		Vector2 half = new Vector2(100, 0);
+		float start = Math.Max(100, 50 - pixels / 2); // fingers moving together stop short of each other
+		Vector2 half = new Vector2(start, 0);
 		Input.QueueTouches(Finger(0, c - half, new Vector2(0, 0), TouchPhase.Began), Finger(1, c + half, new Vector2(0, 0), TouchPhase.Began));
 		for (int i = 1; i <= steps; i++)
 		{
-			Vector2 spread = new Vector2(100 + pixels / 2 * i / steps, 0);
+			Vector2 spread = new Vector2(start + pixels / 2 * i / steps, 0);
 			Vector2 step = new Vector2(pixels / 2 / steps, 0);
 			Input.QueueTouches(Finger(0, c - spread, step * -1, TouchPhase.Moved), Finger(1, c + spread, step, TouchPhase.Moved));
 		}
-		Vector2 end = new Vector2(100 + pixels / 2, 0);
+		Vector2 end = new Vector2(start + pixels / 2, 0);
 		Input.QueueTouches(Finger(0, c - end, new Vector2(0, 0), TouchPhase.Ended), Finger(1, c + end, new Vector2(0, 0), TouchPhase.Ended));
 		Frames(steps + 2 + FramesAfterCommand);
 	}

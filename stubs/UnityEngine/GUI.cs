@@ -103,6 +103,8 @@ namespace UnityEngine
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
 		{
+			// Unity keeps the scroll position within the content
+			scrollPosition.y = Mathf.Clamp(scrollPosition.y, 0, Mathf.Max(viewRect.height - position.height, 0));
 			Record("ScrollView", position, scrollPosition.y.ToString("0"), null);
 			Vector2 o = offsets.Count > 0 ? offsets.Peek() : new Vector2(0, 0);
 			offsets.Push(new Vector2(o.x + position.x - scrollPosition.x, o.y + position.y - scrollPosition.y));

@@ -30,7 +30,7 @@ namespace UnityEngine
 
 	public static class PlayerPrefs
 	{
-		public static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ThreePlayerChess", "PlayerPrefs.txt");
+		public static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "ThreePlayerChess", "PlayerPrefs.txt");
 		static Dictionary<string, int> values;
 
 		internal static void Reset() { values = null; }

@@ -44,6 +44,8 @@ public class TouchManager : MonoBehaviour
 		if(touches.Length >= 2)
 		{
 			Vector2[] positions = new Vector2[] { touches[0].position, touches[1].position };
+			if(touches[0].phase == TouchPhase.Began)
+				touchedEntity = EntityAt(touches[0].position);
 			BaseEntity entity = touchedEntity ? touchedEntity : orbitCam;
 			
 			if(!isMultiTouch)
