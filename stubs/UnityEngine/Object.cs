@@ -117,7 +117,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject.audio; } }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public Component GetComponent(string typeName) { return gameObject.GetComponent(typeName); }
-		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 
 		// what Instantiate copies besides the public fields
 		internal virtual void CopyFrom(Component original) { }
@@ -159,7 +158,6 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
 	}
 
 	public class Transform : Component
