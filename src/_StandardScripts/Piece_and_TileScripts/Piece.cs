@@ -528,7 +528,17 @@ public abstract class Piece : BaseEntity
 					{
 						if (gameInfo.GetCurrentlySelectedPiece().IsValidMove(myHitPiece.tile))
 						{
+							gameInfo.SetCurrentlySelectedValidTile(myHitPiece.tile);
 							gameInfo.TileReleased(myHitPiece.tile);
+						}
+					}
+					else
+					{
+						Tile myHitTile = myRayHit.transform.gameObject.GetComponent(typeof(Tile)) as Tile;
+						if (myHitTile && gameInfo.GetCurrentlySelectedPiece().IsValidMove(myHitTile))
+						{
+							gameInfo.SetCurrentlySelectedValidTile(myHitTile);
+							gameInfo.TileReleased(myHitTile);
 						}
 					}
 				}
