@@ -76,6 +76,7 @@ public class AIPlayer3 : MonoBehaviour {
 					Debug.Log( "PLAYED TOO MANY TIMES THE SAME MOVE CONSECUTIVELY; thus looking for a new move.");
 					splittedMoves[ 0 ].Remove( this.bestMove );
 					this.nbConsecutiveIdenticalMove = 0;
+					this.bestMoveScore = minScore -1;
 					ComputeBestMove( 0, splittedMoves[ 0 ], this.nbPliesToSimulate, minScore, maxScore, true, false, false, false );
 					Debug.Log( $"AIPlayer's best move is {this.bestMove.piece.name}-{this.bestMove.piece.army} from {this.bestMove.startTile.name} to {this.bestMove.endTile.name} and eventually kill {this.bestMove.killedPiece}. This move scored {this.bestMoveScore} " );
 				}
@@ -136,6 +137,7 @@ public class AIPlayer3 : MonoBehaviour {
 								}
 							}
 							if( this.bestMove.didGenerateEnPassantMoves || attackedByLessValuablePiece ){
+								moves.Remove( this.bestMove );
 								return this.ComputeBestMove( currentPlayer, moves, currentPly, alpha, beta, isTopPly, isOppositeFromLastMove, isKingMoveNotImportant, isSamePieceMoveButNotNeeded );
 							}
 						}

@@ -557,6 +557,7 @@ public class Pawn : Piece {
         if(this.enPassantMoves.Count > 0) {
             if(this.gameInfo.GetCurrentPlayer() == this.army) {
                 foreach(Move enPassantMove in this.enPassantMoves) {
+                    if(!enPassantMove.killedPiece.tile) continue;   // the pawn to take was taken since
                     Debug.Log("Added an en passant move to " + this.name + " that will kill " + enPassantMove.killedPiece);
                     this.validMoves.Add(enPassantMove);
                 }
