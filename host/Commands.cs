@@ -113,8 +113,10 @@ public static class Commands
 		Vector2? p = Point(words, 1, out _);
 		if (p == null) return;
 		Input.QueueTouches(Finger(0, p.Value, new Vector2(0, 0), TouchPhase.Began));
+		for (int i = 0; i < 3; i++) // the finger rests a moment (about 0.1 s)
+			Input.QueueTouches(Finger(0, p.Value, new Vector2(0, 0), TouchPhase.Stationary));
 		Input.QueueTouches(Finger(0, p.Value, new Vector2(0, 0), TouchPhase.Ended));
-		Frames(2 + FramesAfterCommand);
+		Frames(5 + FramesAfterCommand);
 	}
 
 	static void DoubleTap(string[] words)

@@ -85,20 +85,21 @@ public class RulesTests
 
 	// Job 2
 	[Fact]
-	public void AHeldEnemyPieceShowsItsMovesWhenThatIndicationIsOn()
+	public void ATappedEnemyPieceShowsItsMovesUntilTappedAgainOrThatIndicationIsSwitchedOff()
 	{
 		using Session s = new Session();
 		s.NewGame();
-		string screen = s.Run("drag q20 q20", "look");   // a finger held on Black's knight
-		Assert.Contains("q20 CurrentlySelectedTile", screen);
-		Assert.Contains("o16 AttackMoveTile", screen);
-		Assert.Contains("n19 AttackMoveTile", screen);
-		Assert.DoesNotContain("o16 AttackMoveTile", s.Run("drag q20 q20", "look"));   // held again: let go
+		string screen = s.Run("tap o20", "look");   // Black's pawn
+		Assert.Contains("o20 CurrentlySelectedTile", screen);
+		Assert.Contains("m20 AttackMoveTile", screen);
+		Assert.Contains("n19 EnemyValidTile", screen);
+		Assert.DoesNotContain("o20 CurrentlySelectedTile", s.Run("tap o20", "look"));   // tapped again: let go
 
-		s.Run("click Menu", "click Options");
-		s.ClickNth("Off", 2);   // show enemy moves: off
+		s.Run("tap o20", "click Menu", "click Options");
+		s.ClickNth("Off", 2);   // show enemy moves: off, the pawn still selected
 		s.Run("click Back", "click Resume");
-		Assert.DoesNotContain("o16 AttackMoveTile", s.Run("drag q20 q20", "look"));
+		Assert.DoesNotContain("n19 EnemyValidTile", s.Look());
+		Assert.DoesNotContain("n19 EnemyValidTile", s.Run("tap o20", "look"));
 	}
 
 	// Job 2, and the fault mended in Piece.TouchEnd: a drag that ended on an empty tile did not move the piece
@@ -133,6 +134,21 @@ public class RulesTests
 		Assert.Empty(ValidTiles(s.Run("tap g12", "look")));
 		Assert.Empty(ValidTiles(s.Run("tap j1", "look")));                   // no castling out of check
 		Assert.True(game.pieces.Where(p => p.army == E_Army.White && p.alive).SelectMany(p => p.validMoves).All(m => m.endTile.name == "Tilek6"));
+	}
+
+	// Job 3: the answer to a check checks another king (issue 10, 4)
+	[Fact]
+	public void ACheckGivenByTheAnswerToACheckIsSeenAndTheCheckedArmyPlaysNext()
+	{
+		using Session s = new Session();
+		GameLogic game = ThreeHumans(s);
+		Play(s, game, "g6 g8", "q20 o16");
+		Place(s, game, "b23 f21");   // Grey's king behind White's pawn on k6, on the line of White's bishop
+		Play(s, game, "g8 g10", "o16 m12", "c16 d15", "g10 g12", "m12 j11", "d15 e14", "m6 m8", "j11 k6", "l3 k6");
+		Assert.Equal(E_Army.Grey, game.GetCurrentPlayer());
+		Assert.Contains("piece Grey King on f21 with ChessedKing", s.Look());
+		Assert.True(game.pieces.Where(p => p.army == E_Army.Grey && p.alive).SelectMany(p => p.validMoves).Any());
+		Assert.True(game.whiteKing.alive && game.blackKing.alive && game.greyKing.alive);
 	}
 
 	// Job 3: Black's pawn on p21 stands between White's bishop and Black's king

@@ -138,6 +138,8 @@ public class OptionsMenu : MonoBehaviour
 				gameInfo.needTimers = timersValue == 0;
 				gameInfo.needMovesIndications = movesIndicationsValue == 0;
 				gameInfo.needPlayablePiecesIndications = playablePiecesValue == 0;
+				if(!gameInfo.needMovesIndications)
+					gameInfo.SetCurrentlySelectedEnemyPiece(null, true);
 				gameInfo.SetCorrectTilesTexture();
 			}
 		}

@@ -1602,6 +1602,7 @@ public class GameLogic : MonoBehaviour
 		}
 		else if(chessingPlayer != E_Army.None)
 		{
+			lastPlayer = currentPlayer;
 			currentPlayer = chessingPlayer;
 			chessingPlayer = E_Army.None;
 		}
