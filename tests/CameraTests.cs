@@ -75,6 +75,7 @@ public class CameraTests
 		Assert.Equal(5f, Distance(s.Run("pinch 200", "look")), 0);
 		// fingers that start farther apart than 200 pixels and come together
 		Assert.Equal(40f, Distance(s.Run("pinch -300", "look")), 0);
+		Assert.Equal(30f, Distance(s.Run("pinch 10", "look")), 0);   // each pinch from its own spread (issue 10, 2)
 	}
 
 	[Fact]

@@ -48,7 +48,7 @@ public class TouchManager : MonoBehaviour
 				touchedEntity = EntityAt(touches[0].position);
 			BaseEntity entity = touchedEntity ? touchedEntity : orbitCam;
 			
-			if(!isMultiTouch)
+			if(!isMultiTouch || touches[0].phase == TouchPhase.Began || touches[1].phase == TouchPhase.Began)
 			{
 				isMultiTouch = true;
 				entity.MultiTouchBegin(positions);
