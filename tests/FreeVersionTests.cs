@@ -49,6 +49,17 @@ public class FreeVersionTests
 	}
 
 	[Fact]
+	public void BuyingAtTheTrialsEndGoesOnWithTheFullGame()
+	{
+		using Session s = new Session();
+		s.NewGame();
+		s.Run("wait 605");
+		IABAndroid.answersPaid = true;
+		Assert.DoesNotContain("trial is over", s.Run("click Buy", "wait 1", "look"));
+		Assert.Contains("g8 ValidTile", s.Run("tap g6", "look"));
+	}
+
+	[Fact]
 	public void AFullGameHasNoTrial()
 	{
 		using Session s = new Session();

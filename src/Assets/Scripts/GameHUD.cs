@@ -162,7 +162,8 @@ public class GameHUD : MonoBehaviour {
 				if(androidIABEventListener.isPurchaseSuccessful)
 				{
 					/* The transaction went well ! */
-					isFreeVersion = false;
+					gameInfo.isFreeVersion = false;
+					gameInfo.allowGameInputs = true;
 					PlayerPrefs.SetInt("isFreeVersion", 0);
 					androidIABEventListener.isPurchaseSuccessful = false;
 					/* Will be triggered by Update */
@@ -428,7 +429,7 @@ public class GameHUD : MonoBehaviour {
 			{
 				Debug.Log("Free version reset to 1");
 				purchaseCancelled = false;
-				isFreeVersion = true;
+				gameInfo.isFreeVersion = true;
 				PlayerPrefs.SetInt("isFreeVersion", 1);
 			}
 		}
