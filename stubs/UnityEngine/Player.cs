@@ -150,10 +150,12 @@ namespace UnityEngine
 					method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 				if (method != null)
 				{
+					// like the engine, an exception thrown by a script's message is logged and the frame goes on
+					Func<object, object> invoke = o => { try { return method.Invoke(o, null); } catch (TargetInvocationException e) { Debug.LogError(e.InnerException); return null; } };
 					if (method.ReturnType == typeof(IEnumerator))
-						call = o => ((MonoBehaviour)o).StartCoroutine((IEnumerator)method.Invoke(o, null));
+						call = o => { if (invoke(o) is IEnumerator routine) ((MonoBehaviour)o).StartCoroutine(routine); };
 					else
-						call = o => method.Invoke(o, null);
+						call = o => invoke(o);
 				}
 				messages[(type, name)] = call;
 			}
@@ -245,7 +247,8 @@ namespace UnityEngine
 			if (c.waitingFor is Coroutine inner && !inner.done) return;
 			if (c.waitingFor is WaitForSeconds && Time.exactTime < c.resumeTime - 1e-6) return;
 			c.lastFrame = frameCount;
-			if (!c.routine.MoveNext()) { c.done = true; return; }
+			try { if (!c.routine.MoveNext()) { c.done = true; return; } }
+			catch (Exception e) { Debug.LogError(e); c.done = true; return; } // a coroutine that throws is logged and ends
 			c.waitingFor = c.routine.Current;
 			if (c.waitingFor is WaitForSeconds w) c.resumeTime = Time.exactTime + w.seconds;
 		}
