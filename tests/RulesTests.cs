@@ -203,6 +203,18 @@ public class RulesTests
 		Assert.Contains("Box \"The Black army wins!\"", s.Look());
 	}
 
+	// Job 4, last man standing: the army that concedes after the first mate leaves the last one as winner
+	[Fact]
+	public void AConcessionAfterAMateInLastManStandingNamesTheArmyLeftTheWinner()
+	{
+		using Session s = new Session();
+		GameLogic game = ThreeHumans(s, E_GameMode.LastManStanding);
+		Play(s, game, WhiteMated);
+		s.Run("click OK", "click Menu", "click Concede");
+		Assert.True(game.gameOver);
+		Assert.Contains("Box \"The Grey army wins!\"", s.Look());
+	}
+
 	// Job 5: White's king alone, every tile around it held by Black, and White to play
 	[Fact]
 	public void AnArmyWithNoMoveAndNoCheckEndsTheGameWithNobodyWinning()

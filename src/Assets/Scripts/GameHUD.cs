@@ -575,8 +575,8 @@ public class GameHUD : MonoBehaviour {
 									gameInfo.isIngameMenu = false;
 									gameInfo.allowGameInputs = true;
 									
-									gameInfo.Chessmate();
 									gameInfo.playerGaveUp = true;
+									gameInfo.Chessmate();
 								}
 							}
 							
