@@ -147,6 +147,10 @@ public class CameraTests
 		int Turned(string screen) { return int.Parse(Regex.Match(screen, @"menu model turned (\d+) degrees").Groups[1].Value); }
 		int before = Turned(s.Look());
 		Assert.Equal(before + 10, Turned(s.Run("wait 1", "look")));
+		MenuBGModel model = Session.Find<MenuBGModel>();
+		model.transform.rotation = Quaternion.Euler(20, 0, 0);   // a model placed tilted keeps its tilt (issue 17, 1)
+		s.Run("wait 1");
+		Assert.Equal(20f, model.transform.eulerAngles.x, 1);
 	}
 
 	[Fact]

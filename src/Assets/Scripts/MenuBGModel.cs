@@ -15,7 +15,7 @@ public class MenuBGModel : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		yRotation += yRotationSpeed * Time.deltaTime;
-		transform.rotation = Quaternion.Euler(transform.rotation.x, yRotation, transform.rotation.z);
+		transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, yRotation, transform.rotation.eulerAngles.z);
 	}
 	
 	void FixedUpdate()
