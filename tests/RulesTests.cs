@@ -215,6 +215,20 @@ public class RulesTests
 		Assert.Contains("Box \"The Grey army wins!\"", s.Look());
 	}
 
+	// Job 4, last man standing, and key U: the mate that put White out taken back, White's pieces move again (issue 17, 2)
+	[Fact]
+	public void AMateThatPutAnArmyOutTakenBackLeavesItsPiecesTheirMoves()
+	{
+		using Session s = new Session();
+		GameLogic game = ThreeHumans(s, E_GameMode.LastManStanding);
+		Play(s, game, WhiteMated);
+		s.Run("click OK", "key U");
+		Settle(s);
+		Assert.Equal(E_Army.None, game.eliminatedArmy);
+		Play(s, game, "m26 l25", "c16 d15");
+		Assert.Equal(new[] { "g14", "g6", "h15", "j15", "k14", "l11", "l9" }, ValidTiles(s.Run("tap i10", "look")));   // White's knight
+	}
+
 	// Job 5: White's king alone, every tile around it held by Black, and White to play
 	[Fact]
 	public void AnArmyWithNoMoveAndNoCheckEndsTheGameWithNobodyWinning()

@@ -980,8 +980,8 @@ public class GameLogic : MonoBehaviour
 			PieceStateBackup temp = new PieceStateBackup();
 			
 			temp.piece = p;
-			temp.moves = temp.piece.validMoves;
-			temp.potentialAttackMoves = temp.piece.potentialAttackMoves;
+			temp.moves = isRealMove ? new List<Move>(temp.piece.validMoves) : temp.piece.validMoves;
+			temp.potentialAttackMoves = isRealMove ? new List<Move>(temp.piece.potentialAttackMoves) : temp.piece.potentialAttackMoves;
 			temp.piecesToWatch = new List<Piece>();
 			foreach(Piece watchedPiece in temp.piece.piecesToWatch)
 				temp.piecesToWatch.Add(watchedPiece);
