@@ -350,4 +350,18 @@ public class RulesTests
 		Assert.Null(game.GetTile("m14").piece);
 		Assert.Contains("White Pawn12 n15", s.Run("board"));
 	}
+
+	// Job 7: a pawn's three-tile step past two enemy pawns, each watching one of the tiles passed, can be taken by either (issue 17, 3)
+	[Fact]
+	public void APawnThatGoesPastTwoEnemyPawnsCanBeTakenEnPassantByEach()
+	{
+		using Session s = new Session();
+		GameLogic game = ThreeHumans(s);
+		Play(s, game, "m6 m12", "m26 l25");
+		Place(s, game, "d17 m16");   // a Grey pawn that watches o16; White's pawn on m12 watches n15
+		Play(s, game, "g6 g8", "p17 m14");   // Black's pawn goes past o16 and n15
+		Assert.Contains("o16", ValidTiles(s.Run("tap m16", "look")));
+		Play(s, game, "c16 d15");
+		Assert.Equal(new[] { "n15" }, ValidTiles(s.Run("tap m12", "look")));
+	}
 }

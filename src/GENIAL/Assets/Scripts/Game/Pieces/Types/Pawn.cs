@@ -150,7 +150,7 @@ public class Pawn : Piece {
                 || endTileValue == startTileValue - 3) {        // if moved forward 2 tiles
                 this.advancement += 3;
                 if(this.CheckAndCreateEnPassantMoves(currentMove.startTile, 1, isRealMove)
-                    || this.CheckAndCreateEnPassantMoves(currentMove.startTile, 2, isRealMove)){
+                    | this.CheckAndCreateEnPassantMoves(currentMove.startTile, 2, isRealMove)){
                     currentMove.didGenerateEnPassantMoves = true;
                 }
             }
