@@ -45,7 +45,7 @@ public class Profiler : MonoBehaviour {
 		
 		//Set the profile's starting time to the current time.
 		var currentProfile = profiles[profileName];
-		currentProfile.startTime = Time.time;
+		currentProfile.startTime = Time.realtimeSinceStartup;
 		profiles[profileName] = currentProfile;
 	}
 	
@@ -58,7 +58,7 @@ public class Profiler : MonoBehaviour {
 		//Measure how long this profile went for by subtracting the profile's start time
 		//from the current time.
 		var currentProfile = profiles[profileName];
-		currentProfile.totalTime = Time.time - currentProfile.startTime;
+		currentProfile.totalTime = Time.realtimeSinceStartup - currentProfile.startTime;
 		profiles[profileName] = currentProfile;
 	}
 	
@@ -80,7 +80,7 @@ public class Profiler : MonoBehaviour {
 		//Measure how long this profile went for by subtracting the profile's start time
 		//from the current time.
 		var currentProfile = profiles[profileName];
-		currentProfile.totalTime = Time.time - currentProfile.startTime;
+		currentProfile.totalTime = Time.realtimeSinceStartup - currentProfile.startTime;
 		profiles[profileName] = currentProfile;
 		Debug.Log(currentProfile.name + ": " + currentProfile.totalTime);
 	}

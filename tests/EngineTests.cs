@@ -14,16 +14,16 @@ public class EngineTests
 	}
 
 	[Fact]
-	public void ProfilerTimesANamedProfileAcrossFrames()
+	public void ProfilerTimesTheCodeBetweenStartAndStop()
 	{
 		using Session s = new Session();
 		Profiler profiler = new GameObject("Profiler").AddComponent<Profiler>();
 		Commands.Frames(1);
 		profiler.StartProfile("turn");
-		Commands.Frames(15);
+		System.Threading.Thread.Sleep(200);   // code run within one frame (issue 17, 4)
 		profiler.StopProfile("turn");
 		profiler.OutputProfile("turn");
-		Assert.Equal(0.5f, profiler.profiles["turn"].totalTime, 3);
-		Assert.Contains("turn: 0.5", s.Printed);
+		Assert.InRange(profiler.profiles["turn"].totalTime, 0.2f, 2f);
+		Assert.Contains("turn: " + profiler.profiles["turn"].totalTime, s.Printed);
 	}
 }

@@ -260,6 +260,8 @@ namespace UnityEngine
 		public static float time { get { return (float)exactTime; } }
 		public static float deltaTime { get { return 1f / 30f; } }
 		public static float timeScale = 1f;
+		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		internal static void Reset() { exactTime = 0; timeScale = 1f; }
 		internal static void Advance() { exactTime += 1.0 / 30.0; }
 	}
