@@ -39,6 +39,10 @@ public class OrbitCam : BaseEntity {
 		
         Camera.mainCamera.transform.rotation = rotation;
         Camera.mainCamera.transform.position = position;
+        xBackup = x;
+        yBackup = y;
+        distanceBackup = distance;
+        targetBackup = target;
     }
 
 	protected override void Update () {

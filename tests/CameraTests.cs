@@ -51,6 +51,18 @@ public class CameraTests
 		Assert.Equal(own, Cam(s.Run("click View", "look")).at.ToString());
 	}
 
+	// the view cycled onto Black while the turn passes to it, before any view was kept (issue 17, 5)
+	[Fact]
+	public void ViewWhileTheTurnPassesComesBackToTheBoardsCentre()
+	{
+		using Session s = new Session();
+		s.NewGame();
+		string own = Cam(s.Look()).at.ToString();
+		var view = Cam(s.Run("tap g6", "tap g10", "click Yes", "wait 0.8", "click View", "look"));
+		Assert.Equal("Center", view.target);
+		Assert.Equal(own, view.at.ToString());
+	}
+
 	[Fact]
 	public void ADragFromAnEmptyTileOrOffTheBoardTurnsTheCameraAroundTheBoard()
 	{
