@@ -33,26 +33,33 @@ public static class Commands
 		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return !Player.quit;
 		string rest = line.Trim().Substring(words[0].Length).Trim();
-		switch (words[0].ToLowerInvariant())
+		try
 		{
-			case "look": Look(); break;
-			case "board": Board(); break;
-			case "click": Click(words, rest); break;
-			case "tap": Tap(words); break;
-			case "drag": Drag(words); break;
-			case "doubletap": DoubleTap(words); break;
-			case "pinch": Pinch(F(words[1])); break;
-			case "key":
-				Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
-				Frames(FramesAfterCommand);
-				break;
-			case "orient":
-				Input.deviceOrientation = (DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), words[1], true);
-				Frames(FramesAfterCommand);
-				break;
-			case "wait": Frames((int)Math.Round(F(words[1]) * 30)); break;
-			case "quit": return false;
-			default: Console.WriteLine("unknown command: " + words[0]); break;
+			switch (words[0].ToLowerInvariant())
+			{
+				case "look": Look(); break;
+				case "board": Board(); break;
+				case "click": Click(words, rest); break;
+				case "tap": Tap(words); break;
+				case "drag": Drag(words); break;
+				case "doubletap": DoubleTap(words); break;
+				case "pinch": Pinch(F(words[1])); break;
+				case "key":
+					Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+					Frames(FramesAfterCommand);
+					break;
+				case "orient":
+					Input.deviceOrientation = (DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), words[1], true);
+					Frames(FramesAfterCommand);
+					break;
+				case "wait": Frames((int)Math.Round(F(words[1]) * 30)); break;
+				case "quit": return false;
+				default: Console.WriteLine("unknown command: " + words[0]); break;
+			}
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is OverflowException)
+		{
+			Console.WriteLine("bad or missing argument: " + line.Trim());
 		}
 		if (Player.quit) Console.WriteLine("the game quit");
 		return !Player.quit;

@@ -32,6 +32,16 @@ public class StartTests
 		}
 	}
 
+	// the console's commands with an argument missing or not understood (issue 17, 6)
+	[Fact]
+	public void ACommandWithAMissingOrWrongArgumentIsRefusedAndTheProgramGoesOn()
+	{
+		using Session s = new Session();
+		foreach (string command in new[] { "pinch", "pinch far", "key", "key Q1", "orient", "orient sideways", "wait", "wait long" })
+			Assert.Contains("bad or missing argument: " + command, s.Run(command));
+		Assert.Contains("Button \"Play\"", s.Run("click New game", "look"));
+	}
+
 	[Fact]
 	public void PlayLoadsTheBoardWithWhiteToPlay()
 	{
