@@ -15,6 +15,7 @@ public class FPS: MonoBehaviour {
 	private float accum = 0; // FPS accumulated over the interval
 	private int frames = 0; // Frames drawn over the interval
 	private float timeleft; // Left time for current interval
+	private float fps; // FPS of the last interval
 	 
 	void Start()
 	{
@@ -25,6 +26,7 @@ public class FPS: MonoBehaviour {
 	{
 		if( timeleft <= 0.0 )
 		{
+			fps = accum/frames;
 			timeleft = updateInterval;
 			accum = 0.0f;
 			frames = 0;
@@ -36,6 +38,6 @@ public class FPS: MonoBehaviour {
 	}
 	
 	public string GetFPS() {
-		return "" + ((accum/frames).ToString("f2"));
+		return "" + (fps.ToString("f2"));
 	}
 }

@@ -75,6 +75,7 @@ public class AIPlayer3 : MonoBehaviour {
 				if( this.nbConsecutiveIdenticalMove >= this.nbMaxConsecutiveIdenticalMove ){
 					Debug.Log( "PLAYED TOO MANY TIMES THE SAME MOVE CONSECUTIVELY; thus looking for a new move.");
 					splittedMoves[ 0 ].Remove( this.bestMove );
+					if( splittedMoves[ 0 ].Count > 0 ) this.bestMove = null;
 					this.nbConsecutiveIdenticalMove = 0;
 					this.bestMoveScore = minScore -1;
 					ComputeBestMove( 0, splittedMoves[ 0 ], this.nbPliesToSimulate, minScore, maxScore, true, false, false, false );
@@ -125,7 +126,7 @@ public class AIPlayer3 : MonoBehaviour {
 					// Stay Random until there is no opportunity to kill or save a piece with a move.
 					if( this.isRandomizingMove ){
 						Random randomizer = new Random();
-						this.bestMove = moves[ randomizer.Next( moves.Count - 1 ) ];
+						this.bestMove = moves[ randomizer.Next( moves.Count ) ];
 						if( aiDifficulty >= 2 ){
 							bool attackedByLessValuablePiece = false;
 							if( this.bestMove.endTile.piecesAbleToAttackHere.Count > 1 ){

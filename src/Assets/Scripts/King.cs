@@ -210,7 +210,7 @@ public class King : Piece
             protectedPieces += tempTile.piece.GetPosessionScore();
         }
 
-        movesToShowWhenImEnemyPieceSelected = validMoves;
+        movesToShowWhenImEnemyPieceSelected = new List<Move>(validMoves);
 
 
         //Castling

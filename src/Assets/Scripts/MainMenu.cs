@@ -571,7 +571,7 @@ public class MainMenu : MonoBehaviour
     
     void OnGUI ()
     {
-        if(Screen.width > 500 && Screen.height > 500)
+        if(Screen.width > 480 && Screen.height > 480)
         {
             GUI.skin = highResGuiSkin;
         }
