@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The camera, the screen's orientation and the main menu's other screens (issue 7)
+// The camera, the screen's orientation and the main menu's other screens
 public class CameraTests
 {
 	static Vector3 V(Match m, int at)
@@ -51,7 +51,7 @@ public class CameraTests
 		Assert.Equal(own, Cam(s.Run("click View", "look")).at.ToString());
 	}
 
-	// the view cycled onto Black while the turn passes to it, before any view was kept (issue 17, 5)
+	// the view cycled onto Black while the turn passes to it, before any view was kept
 	[Fact]
 	public void ViewWhileTheTurnPassesComesBackToTheBoardsCentre()
 	{
@@ -87,7 +87,7 @@ public class CameraTests
 		Assert.Equal(5f, Distance(s.Run("pinch 200", "look")), 0);
 		// fingers that start farther apart than 200 pixels and come together
 		Assert.Equal(40f, Distance(s.Run("pinch -300", "look")), 0);
-		Assert.Equal(30f, Distance(s.Run("pinch 10", "look")), 0);   // each pinch from its own spread (issue 10, 2)
+		Assert.Equal(30f, Distance(s.Run("pinch 10", "look")), 0);   // each pinch from its own spread
 	}
 
 	[Fact]
@@ -160,7 +160,7 @@ public class CameraTests
 		int before = Turned(s.Look());
 		Assert.Equal(before + 10, Turned(s.Run("wait 1", "look")));
 		MenuBGModel model = Session.Find<MenuBGModel>();
-		model.transform.rotation = Quaternion.Euler(20, 0, 0);   // a model placed tilted keeps its tilt (issue 17, 1)
+		model.transform.rotation = Quaternion.Euler(20, 0, 0);   // a model placed tilted keeps its tilt
 		s.Run("wait 1");
 		Assert.Equal(20f, model.transform.eulerAngles.x, 1);
 	}

@@ -20,7 +20,7 @@ public class EngineTests
 		Profiler profiler = new GameObject("Profiler").AddComponent<Profiler>();
 		Commands.Frames(1);
 		profiler.StartProfile("turn");
-		System.Threading.Thread.Sleep(200);   // code run within one frame (issue 17, 4)
+		System.Threading.Thread.Sleep(200);   // code run within one frame
 		profiler.StopProfile("turn");
 		profiler.OutputProfile("turn");
 		Assert.InRange(profiler.profiles["turn"].totalTime, 0.2f, 2f);

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules of three-player chess and the end of a game, as played (issue 6, jobs 1-7)
+// The rules of three-player chess and the end of a game, as played
 public class RulesTests
 {
 	// Frames until the turn that a move ended is over (the loading cube gone); what they printed
@@ -59,7 +59,6 @@ public class RulesTests
 		return s.NewGame(mode, false, false, false);
 	}
 
-	// Job 1
 	[Fact]
 	public void EachKindOfPieceOffersItsMovesAndATakenPieceGoesBesideItsTakersSide()
 	{
@@ -83,7 +82,6 @@ public class RulesTests
 		Assert.True(knight.transform.position.z < game.GetTile("g2").transform.position.z && knight.transform.position.y < 0);
 	}
 
-	// Job 2
 	[Fact]
 	public void ATappedEnemyPieceShowsItsMovesUntilTappedAgainOrThatIndicationIsSwitchedOff()
 	{
@@ -102,7 +100,6 @@ public class RulesTests
 		Assert.DoesNotContain("n19 EnemyValidTile", s.Run("tap o20", "look"));
 	}
 
-	// Job 2, and the fault mended in Piece.TouchEnd: a drag that ended on an empty tile did not move the piece
 	[Fact]
 	public void ADragFromAPieceToAnEmptyLitTileMovesItLikeTwoTaps()
 	{
@@ -114,7 +111,6 @@ public class RulesTests
 		Assert.Contains("White Pawn1 g10", s.Run("board"));
 	}
 
-	// Job 3
 	[Fact]
 	public void ACheckLightsTheKingSoundsAndTheCheckedArmyPlaysNextWithOnlyMovesThatSaveItsKing()
 	{
@@ -136,7 +132,7 @@ public class RulesTests
 		Assert.True(game.pieces.Where(p => p.army == E_Army.White && p.alive).SelectMany(p => p.validMoves).All(m => m.endTile.name == "Tilek6"));
 	}
 
-	// Job 3: the answer to a check checks another king (issue 10, 4)
+	// the answer to a check checks another king
 	[Fact]
 	public void ACheckGivenByTheAnswerToACheckIsSeenAndTheCheckedArmyPlaysNext()
 	{
@@ -151,7 +147,7 @@ public class RulesTests
 		Assert.True(game.whiteKing.alive && game.blackKing.alive && game.greyKing.alive);
 	}
 
-	// Job 3: Black's pawn on p21 stands between White's bishop and Black's king
+	// Black's pawn on p21 stands between White's bishop and Black's king
 	[Fact]
 	public void APinnedPieceIsOfferedNoMoveThatWouldLeaveItsKingInCheck()
 	{
@@ -167,7 +163,6 @@ public class RulesTests
 	// Grey's moves make room for the mate of Grey that follows in last man standing
 	static readonly string[] WhiteMated = { "g6 g8", "q20 o16", "e22 f21", "h1 g6", "o16 m12", "c26 e22", "g6 i10", "m12 j11", "e22 g18", "m6 m8", "j11 i6" };
 
-	// Job 4, first blood
 	[Fact]
 	public void AMateInFirstBloodEndsTheGameNamingTheWinner()
 	{
@@ -181,7 +176,6 @@ public class RulesTests
 		Assert.Contains("Button \"New game\"", s.Run("click Main menu", "wait 1", "look"));
 	}
 
-	// Job 4, last man standing
 	[Fact]
 	public void AMateInLastManStandingPutsAnArmyOutAndTheNextMateEndsTheGame()
 	{
@@ -203,7 +197,7 @@ public class RulesTests
 		Assert.Contains("Box \"The Black army wins!\"", s.Look());
 	}
 
-	// Job 4, last man standing: the army that concedes after the first mate leaves the last one as winner
+	// the army that concedes after the first mate leaves the last one as winner
 	[Fact]
 	public void AConcessionAfterAMateInLastManStandingNamesTheArmyLeftTheWinner()
 	{
@@ -215,7 +209,7 @@ public class RulesTests
 		Assert.Contains("Box \"The Grey army wins!\"", s.Look());
 	}
 
-	// Job 4, last man standing, and key U: the mate that put White out taken back, White's pieces move again (issue 17, 2)
+	// key U: the mate that put White out taken back, White's pieces move again
 	[Fact]
 	public void AMateThatPutAnArmyOutTakenBackLeavesItsPiecesTheirMoves()
 	{
@@ -229,7 +223,7 @@ public class RulesTests
 		Assert.Equal(new[] { "g14", "g6", "h15", "j15", "k14", "l11", "l9" }, ValidTiles(s.Run("tap i10", "look")));   // White's knight
 	}
 
-	// Job 5: White's king alone, every tile around it held by Black, and White to play
+	// White's king alone, every tile around it held by Black, and White to play
 	[Fact]
 	public void AnArmyWithNoMoveAndNoCheckEndsTheGameWithNobodyWinning()
 	{
@@ -246,7 +240,6 @@ public class RulesTests
 		Assert.Contains("Box \"Stalemate: nobody wins.\"", s.Look());
 	}
 
-	// Job 6, a human's pawn
 	[Fact]
 	public void APawnAtTheEndOfItsWayBecomesThePieceChosenWhichThenMovesAsOne()
 	{
@@ -278,7 +271,6 @@ public class RulesTests
 		}
 	}
 
-	// Job 6, an AI's pawn
 	[Fact]
 	public void AnAIsPawnAtTheEndOfItsWayBecomesAQueen()
 	{
@@ -295,7 +287,7 @@ public class RulesTests
 		Assert.DoesNotContain("Choose the promotion", s.Look());
 	}
 
-	// Job 7, and the fault mended in Piece.TouchEnd: with the move confirmation on, a tap on a piece that is
+	// with the move confirmation on, a tap on a piece that is
 	// the target of the move (here the rook or king to castle with) played another move of the selected piece
 	[Fact]
 	public void EachArmyCastlesWithEachOfItsThreeRooks()
@@ -324,7 +316,7 @@ public class RulesTests
 			Assert.Contains(placed, board);
 	}
 
-	// Job 7: Black's knight on m8 watches l3, which White's king would go through to castle with rook 3
+	// Black's knight on m8 watches l3, which White's king would go through to castle with rook 3
 	[Fact]
 	public void NoCastlingThroughCheck()
 	{
@@ -335,7 +327,7 @@ public class RulesTests
 		Assert.Null(game.whiteKing.GetMove("m4"));
 	}
 
-	// Job 7: White's pawn takes en passant Black's pawn that went past it
+	// White's pawn takes en passant Black's pawn that went past it
 	[Fact]
 	public void APawnThatGoesPastAnEnemyPawnCanBeTakenEnPassant()
 	{
@@ -351,7 +343,7 @@ public class RulesTests
 		Assert.Contains("White Pawn12 n15", s.Run("board"));
 	}
 
-	// Job 7: a pawn's three-tile step past two enemy pawns, each watching one of the tiles passed, can be taken by either (issue 17, 3)
+	// a pawn's three-tile step past two enemy pawns, each watching one of the tiles passed, can be taken by either
 	[Fact]
 	public void APawnThatGoesPastTwoEnemyPawnsCanBeTakenEnPassantByEach()
 	{

@@ -32,7 +32,7 @@ public class StartTests
 		}
 	}
 
-	// the console's commands with an argument missing or not understood (issue 17, 6)
+	// the console's commands with an argument missing or not understood
 	[Fact]
 	public void ACommandWithAMissingOrWrongArgumentIsRefusedAndTheProgramGoesOn()
 	{
