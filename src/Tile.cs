@@ -184,7 +184,7 @@ public class Tile : BaseEntity {
 				isToBeDeselected = true;
 			}
 			
-			gameInfo.TileClicked((Tile)this);
+			gameInfo.TileClicked(this);
 		} else {
 			orbitCam.TouchBegin(touchPosition);
 		}
@@ -219,7 +219,7 @@ public class Tile : BaseEntity {
 			if (gameInfo.GetCurrentlySelectedPiece() && gameInfo.GetCurrentlySelectedPiece().IsValidMove(this)) {
 				gameInfo.SetCurrentlySelectedEnemyPiece(null, false);
 			}
-			gameInfo.SetCurrentlySelectedValidTile((Tile)this);
+			gameInfo.SetCurrentlySelectedValidTile(this);
 		} else {
 			orbitCam.TouchUpdate(touchPosition);
 		}

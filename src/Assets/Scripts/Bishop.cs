@@ -76,7 +76,7 @@ public class Bishop : Piece {
 	public override void ComputeValidMoves()
 	{
 			char c = tile.name[4];	
-			int dec = (int)c;
+			int dec = c;
 
 			string ns = tile.name.Substring(5);
 			int n = int.Parse(ns);
@@ -87,7 +87,7 @@ public class Bishop : Piece {
 		{
 			tt = gameInfo.GetTile(new string((char)i,1) + j);
 			
-			if(!(bool)tt)
+			if(!tt)
 			{
 				break;
 			}
@@ -160,7 +160,7 @@ public class Bishop : Piece {
 		{
 			tt = gameInfo.GetTile(new string((char)i,1) + j);
 			
-			if(!(bool)tt)
+			if(!tt)
 			{
 				break;
 			}
@@ -234,7 +234,7 @@ public class Bishop : Piece {
 			tt = gameInfo.GetTile(new string((char)i,1) + j);
 			
 			
-			if(!(bool)tt)
+			if(!tt)
 			{
 				break;
 			}
@@ -307,7 +307,7 @@ public class Bishop : Piece {
 		{
 			tt = gameInfo.GetTile(new string((char)i,1) + j);
 			
-			if(!(bool)tt)
+			if(!tt)
 			{
 				break;
 			}
@@ -380,7 +380,7 @@ public class Bishop : Piece {
 		{
 			tt = gameInfo.GetTile(new string((char)i,1) + ns);
 			
-			if(!(bool)tt)
+			if(!tt)
 			{
 				break;
 			}
@@ -453,7 +453,7 @@ public class Bishop : Piece {
 		{
 			tt = gameInfo.GetTile(new string((char)i,1) + ns);
 			
-			if(!(bool)tt)
+			if(!tt)
 			{
 				break;
 			}

@@ -687,7 +687,7 @@ public class MainMenu : MonoBehaviour
                     GUI.color = Color.white;
                 }
 
-                aiDifficultyValue = (float)Math.Round((double)aiDifficultyValue);
+                aiDifficultyValue = (float)Math.Round(aiDifficultyValue);
                 GUI.Label(newGamePlayersAIDifficultyLabelRect,loc[14]);
 
                 // Disabled for free version.

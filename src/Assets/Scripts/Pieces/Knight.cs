@@ -72,7 +72,7 @@ public class Knight : Piece {
         char letter = tile.name[4];
         string numberString = tile.name.Substring (5);
         int number = int.Parse (numberString);
-        int letterInt = (int) letter;
+        int letterInt = letter;
 
         // Compute forward left quarter knight square
         forwardLeft = gameInfo.GetTile (""+(char)(letterInt+2)+(number+4)); 

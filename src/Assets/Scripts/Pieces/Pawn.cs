@@ -705,7 +705,7 @@ public class Pawn : Piece {
 			checkTile = gameInfo.GetTile(""+(char)(tileFirstPart - 1)+(int.Parse(tileSecondPart) - 1));
             if(!checkTile) return true;
             if(tile.army == E_Army.White) {
-                checkTile = gameInfo.GetTile(""+(char)(tileFirstPart)+(int.Parse(tileSecondPart) - 2));
+                checkTile = gameInfo.GetTile(""+tileFirstPart+(int.Parse(tileSecondPart) - 2));
                 if(!checkTile) return true;
             }
             if(tile.army == E_Army.Grey) {
@@ -717,7 +717,7 @@ public class Pawn : Piece {
 			checkTile = gameInfo.GetTile(""+(char)(tileFirstPart + 1)+(int.Parse(tileSecondPart) - 1));
             if(!checkTile) return true;
             if(tile.army == E_Army.White) {
-                checkTile = gameInfo.GetTile(""+(char)(tileFirstPart)+(int.Parse(tileSecondPart) - 2));
+                checkTile = gameInfo.GetTile(""+tileFirstPart+(int.Parse(tileSecondPart) - 2));
                 if(!checkTile) return true;
             }
             if(tile.army == E_Army.Black) {

@@ -61,7 +61,7 @@ public class Queen : Piece{
 	{
 		char letterColumn = tile.name[4];//get letter position
 		
-		string numRow = ((Tile)tile).name.Substring(5);//get number row
+		string numRow = tile.name.Substring(5);//get number row
 		int currRow = int.Parse(numRow);
 
 		
@@ -91,7 +91,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);					
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -143,7 +143,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -176,7 +176,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -227,7 +227,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -259,7 +259,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -311,7 +311,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -344,7 +344,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -396,7 +396,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -430,7 +430,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -481,7 +481,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -514,7 +514,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -565,7 +565,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -599,7 +599,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -651,7 +651,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -686,7 +686,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -737,7 +737,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -771,7 +771,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -823,7 +823,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -857,7 +857,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -908,7 +908,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -942,7 +942,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -993,7 +993,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}
@@ -1024,7 +1024,7 @@ public class Queen : Piece{
 						AddValidMove(neighbor);
 						
 						//if this piece is a king
-						if(((Piece)neighbor.piece).name=="King")
+						if(neighbor.piece.name=="King")
 						{
 							//flag as potentially dangerous for the king that is being threatened
 							this.FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
@@ -1075,7 +1075,7 @@ public class Queen : Piece{
 				}
 				else
 				{					
-					if(((Piece)neighbor.piece).name=="King")
+					if(neighbor.piece.name=="King")
 					{
 						FlagAsPotentiallyDangerousForKing(neighbor.piece.army);
 					}

@@ -80,7 +80,7 @@ public class Rook : Piece {
         char currentTileLetter = tile.name[4];
         string currentTileNumberString = tile.name.Substring(5);
         int currentTileNumber = int.Parse(currentTileNumberString);
-        int currentTileLetterInt = (int)currentTileLetter;
+        int currentTileLetterInt = currentTileLetter;
 
         justCheckingForPotentialThreatToKings = false;
 
