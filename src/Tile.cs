@@ -192,7 +192,7 @@ public class Tile : BaseEntity {
 
 	public override void TouchEnd (Vector2 touchPosition) {
 		if (gameInfo.GetCurrentlySelectedPiece()) {
-			Ray ray = Camera.main.ScreenPointToRay(new Vector2(touchPosition.x, touchPosition.y));
+			Ray ray = Camera.main.ScreenPointToRay(touchPosition);
 			RaycastHit hit = new RaycastHit();
 			if (Physics.Raycast(ray, out hit) && (hit.transform.gameObject)) {
 				Tile hitTile = (hit.transform.gameObject).GetComponent(typeof(Tile)) as Tile;

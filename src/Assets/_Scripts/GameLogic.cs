@@ -339,10 +339,8 @@ public class GameLogic : MonoBehaviour
 				}
 			}
 		}
-		GameObject gameObject = GameObject.Find("Tilea1");
-		Destroy(gameObject);
-		gameObject = GameObject.Find("Tiler28");
-		Destroy(gameObject);
+		Destroy(GameObject.Find("Tilea1"));
+		Destroy(GameObject.Find("Tiler28"));
 	}
 	
 	// Update is called once per frame 

@@ -517,7 +517,7 @@ public abstract class Piece : BaseEntity
 	{
 		if (gameInfo.GetCurrentlySelectedPiece())
 		{
-			Ray myRay = Camera.main.ScreenPointToRay(new Vector3(touchPosition.x, touchPosition.y));
+			Ray myRay = Camera.main.ScreenPointToRay(touchPosition);
 			RaycastHit myRayHit;
 			if (Physics.Raycast(myRay, out myRayHit))
 			{ 
