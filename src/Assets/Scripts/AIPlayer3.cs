@@ -285,15 +285,15 @@ public class AIPlayer3 : MonoBehaviour {
 						//If somehow the moving pieces is the higher potential ennemy score and this move save it, then save it.
 						if( move.piece.endangered ){
 							if( move.piece.isProtected ){
-								int mostValuableEnnemyThreatScore = 10000;
+								int lessValuableEnnemyThreatScore = 10000;
 								foreach( Piece pieceAttacking in move.piece.tile.piecesAbleToAttackHere ){
 									if( pieceAttacking.army != this.armyControlled ){
-										if( pieceAttacking.GetPosessionScore() < mostValuableEnnemyThreatScore ){
-											mostValuableEnnemyThreatScore = pieceAttacking.GetPosessionScore();
+										if( pieceAttacking.GetPosessionScore() < lessValuableEnnemyThreatScore ){
+											lessValuableEnnemyThreatScore = pieceAttacking.GetPosessionScore();
 										}
 									}
 								}
-								if( mostValuableEnnemyThreatScore >= move.piece.GetPosessionScore() && aiDifficulty >= 1 ){
+								if( lessValuableEnnemyThreatScore >= move.piece.GetPosessionScore() && aiDifficulty >= 1 ){
 									continue;
 								}else if( move.endTile.piecesAbleToAttackHere.Count <= 1 ){
 									//If this piece cannot survive the next first attack wherever he goes, then does this move that will protect it.

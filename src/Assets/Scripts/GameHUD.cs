@@ -480,22 +480,22 @@ public class GameHUD : MonoBehaviour {
 				}
 				else if(gameInfo.gameOver)
 				{
-					String loserType;
+					String gameOverText;
 					if(gameInfo.winner != E_Army.None)
 					{
 						if(gameInfo.winner == E_Army.White)
-							loserType = optionsMenu.whiteArmyName[optionsMenu.skinValue];
+							gameOverText = optionsMenu.whiteArmyName[optionsMenu.skinValue];
 						else if(gameInfo.winner == E_Army.Black)
-							loserType = optionsMenu.blackArmyName[optionsMenu.skinValue];
+							gameOverText = optionsMenu.blackArmyName[optionsMenu.skinValue];
 						else
-							loserType = optionsMenu.greyArmyName[optionsMenu.skinValue];
+							gameOverText = optionsMenu.greyArmyName[optionsMenu.skinValue];
 						
-						loserType = gameInfo.loc[53] + loserType + gameInfo.loc[54];
+						gameOverText = gameInfo.loc[53] + gameOverText + gameInfo.loc[54];
 					}
 					else
-						loserType = gameInfo.loc[55];
+						gameOverText = gameInfo.loc[55];
 					
-					GUI.Box (gameOverBoxRect, loserType, "LoadingBox");
+					GUI.Box (gameOverBoxRect, gameOverText, "LoadingBox");
 					
 					GUI.Label(gameOverTitleRect, gameOverTexture);
 					

@@ -1222,16 +1222,16 @@ public class GameLogic : MonoBehaviour
 	
 	public void ChangeSkin(int skin)
 	{
-		Material material = Resources.Load("Materials/PionJaune") as Material;
-		Material materialBlanc = Resources.Load("Materials/PionNoir") as Material;
-		Material materialNoir = Resources.Load("Materials/PionRouge") as Material;
-		Material materialBlancGris = Resources.Load("Materials/Pieces") as Material;
+		Material materialJaune = Resources.Load("Materials/PionJaune") as Material;
+		Material materialNoir = Resources.Load("Materials/PionNoir") as Material;
+		Material materialRouge = Resources.Load("Materials/PionRouge") as Material;
+		Material materialPieces = Resources.Load("Materials/Pieces") as Material;
 		
 		Texture textureP = Resources.Load("Textures/Skins/SkinP"+skin) as Texture;
-		material.mainTexture = textureP;
-		materialBlanc.mainTexture = textureP;
+		materialJaune.mainTexture = textureP;
 		materialNoir.mainTexture = textureP;
-		materialBlancGris.mainTexture = textureP;
+		materialRouge.mainTexture = textureP;
+		materialPieces.mainTexture = textureP;
 		
 		foreach(Piece p in pieces)
 			p.renderer.material.mainTexture = textureP;

@@ -649,8 +649,8 @@ public class Pawn : Piece {
 
     // renders selected piece invisible and prepare
     public void Promote(bool isRealMove, string promoteTo) {
-        GameObject instan = Object.Instantiate(Resources.Load("Prefabs/PromotionReferences/" + promoteTo)) as GameObject;
-        Piece newPiece = instan.GetComponent ("Piece") as Piece;
+        GameObject newPieceObject = Object.Instantiate(Resources.Load("Prefabs/PromotionReferences/" + promoteTo)) as GameObject;
+        Piece newPiece = newPieceObject.GetComponent ("Piece") as Piece;
 
         if(!newPiece) Debug.LogError("String 'PromoteTo' for promotion of " + this.name + "-" + this.army + " is invalid");
 
