@@ -126,7 +126,10 @@ public class GameMenuTests
 		// P is read while the AI's army is to play and inputs are on: the frame between the AI's choice and its move
 		for (int frame = 0; frame < 300 && !(game.GetCurrentPlayer() == E_Army.Grey && game.allowGameInputs); frame++)
 			s.Run("wait 0.034");
-		string played = s.Run("key P", "wait 3");
+		string played = s.Run("key P");
+		// Grey's move may be a castle, after which every piece's moves are computed again: wait until White may play
+		for (int wait = 0; wait < 100 && (game.isLoading || !game.allowGameInputs || game.GetCurrentPlayer() != E_Army.White); wait++)
+			played += s.Run("wait 0.2");
 		Assert.Contains("-Grey from", played);
 		Assert.Equal(E_Army.White, game.GetCurrentPlayer());
 
@@ -210,7 +213,10 @@ public class GameMenuTests
 			List<Move> choice = offered.Count > 0 ? offered : others.Count > 0 ? others : moves;
 			move = choice[random.Next(choice.Count)];
 		}
-		s.Run("tap " + move.startTile.name.Substring(4), "tap " + move.endTile.name.Substring(4));
+		s.Run("tap " + move.startTile.name.Substring(4));
+		// a piece that the move takes stands raised once the mover is selected: the tap lands on it there, not on what stands before its tile
+		Vector3 taken = move.endTile.piece ? Camera.main.WorldToScreenPoint(move.endTile.piece.transform.position) : Vector3.zero;
+		s.Run(move.endTile.piece ? "tap " + taken.x + " " + taken.y : "tap " + move.endTile.name.Substring(4));
 	}
 
 	[Fact]
