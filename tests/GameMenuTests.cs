@@ -215,8 +215,13 @@ public class GameMenuTests
 		}
 		s.Run("tap " + move.startTile.name.Substring(4));
 		// a piece that the move takes stands raised once the mover is selected: the tap lands on it there, not on what stands before its tile
-		Vector3 taken = move.endTile.piece ? Camera.main.WorldToScreenPoint(move.endTile.piece.transform.position) : Vector3.zero;
-		s.Run(move.endTile.piece ? "tap " + taken.x + " " + taken.y : "tap " + move.endTile.name.Substring(4));
+		string end = move.endTile.name.Substring(4);
+		if (move.endTile.piece)
+		{
+			Vector3 taken = Camera.main.WorldToScreenPoint(move.endTile.piece.transform.position);
+			end = taken.x + " " + taken.y;
+		}
+		s.Run("tap " + end);
 	}
 
 	[Fact]
